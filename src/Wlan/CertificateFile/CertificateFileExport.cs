@@ -1,7 +1,7 @@
 using Vector.CANalyzer.Wlan.Security;
 using System.Security.Cryptography;
 using System;
-using Util;
+using static Vector.CANalyzer.Wlan.Util;
 
 namespace Vector.CANalyzer.Wlan
 {
@@ -108,7 +108,7 @@ namespace Vector.CANalyzer.Wlan
             aes.Padding = PaddingMode.None;
             mAes = aes.CreateEncryptor();
             System.Xml.XmlAttribute encrypted = mDocument.CreateAttribute("encrypted");
-            encrypted.Value = Util.Util.ByteToString(salt) + Util.Util.ByteToString(iv);
+            encrypted.Value = Util.ByteToString(salt) + Util.ByteToString(iv);
             mCertificates.Attributes.Append(encrypted);
             return true;
         }
@@ -207,7 +207,7 @@ namespace Vector.CANalyzer.Wlan
             }
 
             System.Xml.XmlAttribute attrId = mDocument.CreateAttribute("hashedId8");
-            attrId.Value = Util.Util.ByteToString(certificate.HashedId8());
+            attrId.Value = Util.ByteToString(certificate.HashedId8());
             cert.Attributes.Append(attrId);
 
             System.Xml.XmlAttribute attrTrusted = mDocument.CreateAttribute("trusted");
@@ -215,7 +215,7 @@ namespace Vector.CANalyzer.Wlan
             cert.Attributes.Append(attrTrusted);
 
             System.Xml.XmlElement public_element = mDocument.CreateElement("public");
-            public_element.InnerText = Util.Util.ByteToString(rawCertificate);
+            public_element.InnerText = Util.ByteToString(rawCertificate);
             cert.AppendChild(public_element);
 
             if (privVfyKey != null)
@@ -227,7 +227,7 @@ namespace Vector.CANalyzer.Wlan
                     System.Xml.XmlAttribute pYype = mDocument.CreateAttribute("type");
                     pYype.Value = "verification";
                     private_element.Attributes.Append(pYype);
-                    private_element.InnerText = Util.Util.ByteToString(encryptedVfyKey);
+                    private_element.InnerText = Util.ByteToString(encryptedVfyKey);
                     cert.AppendChild(private_element);
                 }
             }
@@ -240,7 +240,7 @@ namespace Vector.CANalyzer.Wlan
                     System.Xml.XmlAttribute pEype = mDocument.CreateAttribute("type");
                     pEype.Value = "encryption";
                     private_element.Attributes.Append(pEype);
-                    private_element.InnerText = Util.Util.ByteToString(encryptedEncKey);
+                    private_element.InnerText = Util.ByteToString(encryptedEncKey);
                     cert.AppendChild(private_element);
                 }
             }
@@ -248,7 +248,7 @@ namespace Vector.CANalyzer.Wlan
         }
         public bool Write(VProtocol protocol, string name, bool trusted, string certificate, string privVfyKey, string privEncKey)
         {
-            return Write(protocol, name, trusted, Util.Util.StringToByte(certificate), Util.Util.StringToByte(privVfyKey), Util.Util.StringToByte(privEncKey));
+            return Write(protocol, name, trusted, Util.StringToByte(certificate), Util.StringToByte(privVfyKey), Util.StringToByte(privEncKey));
         }
         public bool Close()
         {

@@ -1,6 +1,6 @@
 using System;
 using Vector.CANalyzer.Wlan.Security;
-using Util;
+using static Vector.CANalyzer.Wlan.Util;
 using System.Security.Cryptography;
 
 namespace Vector.CANalyzer.Wlan
@@ -78,7 +78,7 @@ namespace Vector.CANalyzer.Wlan
                                     }
                                     else
                                     {
-                                        byte[] c = Util.Util.StringToByte(e.Value);
+                                        byte[] c = Util.StringToByte(e.Value);
                                         if (c.Length != 48)
                                         {
                                             System.Windows.Forms.MessageBox.Show(String.Format(Strings.InvalidEncryptionAttributeInFile, mFileName), Strings.ImportCertificate, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -187,7 +187,7 @@ namespace Vector.CANalyzer.Wlan
                     if (node.Name == "public")
                     {
                         System.Xml.XmlElement cert = node as System.Xml.XmlElement;
-                        certificate = Util.Util.StringToByte(cert.InnerText);
+                        certificate = Util.StringToByte(cert.InnerText);
                     }
                     else if (node.Name == "private" && mKeyMode != PrivKeyMode.kNone)
                     {
@@ -197,11 +197,11 @@ namespace Vector.CANalyzer.Wlan
                             System.Xml.XmlAttribute pType = prv.Attributes["type"];
                             if (pType == null || pType.Value == "verification")
                             {
-                                privVfyKey = Dec(Util.Util.StringToByte(prv.InnerText));
+                                privVfyKey = Dec(Util.StringToByte(prv.InnerText));
                             }
                             else if (pType.Value == "encryption")
                             {
-                                privEncKey = Dec(Util.Util.StringToByte(prv.InnerText));
+                                privEncKey = Dec(Util.StringToByte(prv.InnerText));
                             }
                         }
                     }
@@ -214,9 +214,9 @@ namespace Vector.CANalyzer.Wlan
         {
             byte[] cert, prv, enc;
             bool ret = Read(out protocol, out name, out trusted, out cert, out prv, out enc);
-            certificate = Util.Util.ByteToString(cert);
-            privVfyKey = Util.Util.ByteToString(prv);
-            privEncKey = Util.Util.ByteToString(enc);
+            certificate = Util.ByteToString(cert);
+            privVfyKey = Util.ByteToString(prv);
+            privEncKey = Util.ByteToString(enc);
             return ret;
         }
         public bool Close()
@@ -290,7 +290,7 @@ namespace Vector.CANalyzer.Wlan
                         if (child.NodeType == System.Xml.XmlNodeType.Element && child.Name == "public")
                         {
                             System.Xml.XmlElement pub = child as System.Xml.XmlElement;
-                            if (mApi.GetSubjectType(protocol, Util.Util.StringToByte(pub.InnerText), ref subjectType))
+                            if (mApi.GetSubjectType(protocol, Util.StringToByte(pub.InnerText), ref subjectType))
                             {
                                 switch (subjectType)
                                 {
