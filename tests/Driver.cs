@@ -68,11 +68,11 @@ namespace Vector.CANalyzer.Wlan.Tests
                 timer.Interval = 50;
                 timer.Tick += (sender, e) =>
                 {
-                    if (Application.OpenForms.Count == 0 || Application.OpenForms[Application.OpenForms.Count - 1] == last)
+                    Form form = Application.OpenForms.Count == 0 ? null : Application.OpenForms[Application.OpenForms.Count - 1];
+                    if (form == null || form == last)
                     {
                         return;
                     }
-                    Form form = Application.OpenForms[Application.OpenForms.Count - 1];
                     if (next == steps.Length)
                     {
                         unexpected = true;
