@@ -45,14 +45,14 @@ namespace Vector.CANalyzer.Wlan.Tests
             return BitConverter.ToString(value).Replace("-", "");
         }
 
-        // Exports Root (both keys), Ticket (verification key) and Other (both keys) with the dialog's choices.
+        // Exports Other (both keys), Root (both keys) and Ticket (verification key) with the dialog's choices.
         private void Export(params Driver.Step[] steps)
         {
             CertificateFileExport export = new CertificateFileExport(new StandInApi(), null);
             Assert.True(Driver.Run(() => export.Open(null, mFile), steps));
+            Assert.True(export.Write(VProtocol.vProtocol1_1_1, "other", false, Other, Key(4), Key(5)));
             Assert.True(export.Write(VProtocol.vProtocol1_2_1, "root", true, Root, Key(1), Key(2)));
             Assert.True(export.Write(VProtocol.vProtocolIEEE15092v3, "ticket", false, Ticket, Key(3), null));
-            Assert.True(export.Write(VProtocol.vProtocol1_1_1, "other", false, Other, Key(4), Key(5)));
             Assert.True(export.Close());
         }
 
@@ -124,16 +124,19 @@ namespace Vector.CANalyzer.Wlan.Tests
         {
             Export(Driver.Choose("mCipherRadioBtn", "secret"));
 
+            string root = "vProtocol1_2_1 root True " + Hex(Root) + " " + Hex(Key(1)) + " " + Hex(Key(2));
+            string ticket = "vProtocolIEEE15092v3 ticket False " + Hex(Ticket) + " " + Hex(Key(3)) + " -";
             CertificateFileImport import = Import(Driver.Choose("mCipherRadioBtn", "secret"));
-            Assert.Equal("vProtocol1_2_1 root True " + Hex(Root) + " " + Hex(Key(1)) + " " + Hex(Key(2)), ReadNext(import));
-            Assert.Equal("vProtocolIEEE15092v3 ticket False " + Hex(Ticket) + " " + Hex(Key(3)) + " -", ReadNext(import));
             Assert.Equal("vProtocol1_1_1 other False " + Hex(Other) + " " + Hex(Key(4)) + " " + Hex(Key(5)), ReadNext(import));
+            Assert.Equal(root, ReadNext(import));
+            Assert.Equal(ticket, ReadNext(import));
             Assert.Null(ReadNext(import));
             Assert.True(import.Close());
 
+            // the skipped first certificate's keys still belong to the decryption chain of the keys after it
             import = Import(Driver.Choose("mCipherRadioBtn", "secret", "mOtherChkBox"));
-            Assert.StartsWith("vProtocol1_2_1 root", ReadNext(import));
-            Assert.StartsWith("vProtocolIEEE15092v3 ticket", ReadNext(import));
+            Assert.Equal(root, ReadNext(import));
+            Assert.Equal(ticket, ReadNext(import));
             Assert.Null(ReadNext(import));
         }
 

@@ -89,6 +89,8 @@ namespace Vector.CANalyzer.Wlan
                                         System.Buffer.BlockCopy(c, 0, salt, 0, 32);
                                         System.Buffer.BlockCopy(c, 32, iv, 0, 16);
                                         Decryption(mImpDlg.Password, salt, iv);
+                                        //again, so that the keys of skipped certificates pass the decryptor
+                                        Next(mCertificates.FirstChild);
                                     }
                                     break;
                                 case PrivKeyMode.kNone:
@@ -337,6 +339,14 @@ namespace Vector.CANalyzer.Wlan
                                         break;
                                 }
                             }
+                        }
+                    }
+                    //skipped: its encrypted keys are still part of the chain
+                    for (System.Xml.XmlNode child = node.FirstChild; child != null; child = child.NextSibling)
+                    {
+                        if (child.NodeType == System.Xml.XmlNodeType.Element && child.Name == "private")
+                        {
+                            Dec(Util.StringToByte(child.InnerText));
                         }
                     }
                 }
