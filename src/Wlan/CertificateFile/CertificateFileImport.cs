@@ -299,7 +299,7 @@ namespace Vector.CANalyzer.Wlan
                                     case VSubjectType.vSubjectType_EnrolmentCertificate:
                                     case VSubjectType.vSubjectType_ETSITestSCMSECertificate:
                                     case VSubjectType.vSubjectType_IEEETestSCMSECertificate:
-                                        if ((mFilter & 8) != 0)
+                                        if ((mFilter & Util.kRCAC) != 0)
                                         {
                                             mCurrentCertificate = node as System.Xml.XmlElement;
                                             return;
@@ -310,7 +310,7 @@ namespace Vector.CANalyzer.Wlan
                                     case VSubjectType.vSubjectType_ETSITestAuthorizationTicket:
                                     case VSubjectType.vSubjectType_ETSIAuthorizationTicket:
                                     case VSubjectType.vSubjectType_IEEETestAuthorizationTicket:
-                                        if ((mFilter & 4) != 0)
+                                        if ((mFilter & Util.kPCAC) != 0)
                                         {
                                             mCurrentCertificate = node as System.Xml.XmlElement;
                                             return;
@@ -323,7 +323,7 @@ namespace Vector.CANalyzer.Wlan
                                     case VSubjectType.vSubjectType_ETSIEnrolmentAuthority:
                                     case VSubjectType.vSubjectType_ETSIAuthorizationAuthority:
                                     case VSubjectType.vSubjectType_IEEERootCertificate:
-                                        if ((mFilter & 2) != 0)
+                                        if ((mFilter & Util.kPC) != 0)
                                         {
                                             mCurrentCertificate = node as System.Xml.XmlElement;
                                             return;
@@ -331,7 +331,7 @@ namespace Vector.CANalyzer.Wlan
                                         break;
 
                                     default:
-                                        if ((mFilter & 16) != 0)
+                                        if ((mFilter & Util.kOtherC) != 0)
                                         {
                                             mCurrentCertificate = node as System.Xml.XmlElement;
                                             return;
