@@ -176,7 +176,7 @@ namespace Vector.CANalyzer.Wlan.Tests
             File.SetAttributes(mFile, FileAttributes.ReadOnly);
             CertificateFileExport export = new CertificateFileExport(new StandInApi(), null);
             Assert.False(Driver.Run(() => export.Open(null, mFile), Driver.Choose("mNoneRadioBtn", ""), Driver.Answer(DialogResult.OK),
-                                    Driver.Dialog(form => Driver.Get<Button>(form, "mCanelBtn").PerformClick())));
+                                    Driver.Dialog(form => Driver.Get<Button>(form, "mCancelBtn").PerformClick())));
             Assert.StartsWith(string.Format("File '{0}' is readonly.", mFile), Driver.Messages[0]);
             Assert.False(export.Write(VProtocol.vProtocol1_2_1, "root", true, Root, null, null));
             Assert.Equal("old", File.ReadAllText(mFile));
@@ -197,7 +197,7 @@ namespace Vector.CANalyzer.Wlan.Tests
         {
             CertificateFileImport import = new CertificateFileImport(new StandInApi(), null);
             Assert.False(Driver.Run(() => import.Open(null, mFile), Driver.Choose("mNoneRadioBtn", ""), Driver.Answer(DialogResult.OK),
-                                    Driver.Dialog(form => Driver.Get<Button>(form, "mCanelBtn").PerformClick())));
+                                    Driver.Dialog(form => Driver.Get<Button>(form, "mCancelBtn").PerformClick())));
             Assert.StartsWith(string.Format("File '{0}' not found.", mFile), Driver.Messages[0]);
         }
 
@@ -247,7 +247,7 @@ namespace Vector.CANalyzer.Wlan.Tests
                 Message help = Message.Create(form.Handle, 0x0053, IntPtr.Zero, IntPtr.Zero);
                 typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { help });
                 counted += " " + calls;
-                Driver.Get<Button>(form, "mCanelBtn").PerformClick();
+                Driver.Get<Button>(form, "mCancelBtn").PerformClick();
             })));
             Assert.Equal("1 2", counted);
         }

@@ -32,7 +32,7 @@ namespace Vector.CANalyzer.Wlan
         private void InitializeComponent()
         {
             this.mHelpBtn = new System.Windows.Forms.Button();
-            this.mCanelBtn = new System.Windows.Forms.Button();
+            this.mCancelBtn = new System.Windows.Forms.Button();
             this.mOkBtn = new System.Windows.Forms.Button();
             this.mNoneRadioBtn = new System.Windows.Forms.RadioButton();
             this.mPasswordLbl = new System.Windows.Forms.Label();
@@ -64,16 +64,16 @@ namespace Vector.CANalyzer.Wlan
             this.mHelpBtn.UseVisualStyleBackColor = true;
             this.mHelpBtn.Click += new System.EventHandler(this.mHelpBtn_Click);
             // 
-            // mCanelBtn
+            // mCancelBtn
             // 
-            this.mCanelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.mCanelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.mCanelBtn.Location = new System.Drawing.Point(271, 324);
-            this.mCanelBtn.Name = "mCanelBtn";
-            this.mCanelBtn.Size = new System.Drawing.Size(75, 23);
-            this.mCanelBtn.TabIndex = 4;
-            this.mCanelBtn.Text = "Cancel";
-            this.mCanelBtn.UseVisualStyleBackColor = true;
+            this.mCancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.mCancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.mCancelBtn.Location = new System.Drawing.Point(271, 324);
+            this.mCancelBtn.Name = "mCancelBtn";
+            this.mCancelBtn.Size = new System.Drawing.Size(75, 23);
+            this.mCancelBtn.TabIndex = 4;
+            this.mCancelBtn.Text = "Cancel";
+            this.mCancelBtn.UseVisualStyleBackColor = true;
             // 
             // mOkBtn
             // 
@@ -273,12 +273,12 @@ namespace Vector.CANalyzer.Wlan
             this.AcceptButton = this.mOkBtn;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.mCanelBtn;
+            this.CancelButton = this.mCancelBtn;
             this.ClientSize = new System.Drawing.Size(439, 359);
             this.Controls.Add(this.mPathLbl);
             this.Controls.Add(this.mPathEdit);
             this.Controls.Add(this.mOkBtn);
-            this.Controls.Add(this.mCanelBtn);
+            this.Controls.Add(this.mCancelBtn);
             this.Controls.Add(this.mHelpBtn);
             this.Controls.Add(this.mGroupPanel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -287,7 +287,7 @@ namespace Vector.CANalyzer.Wlan
             this.Name = "ImportExportDialog";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Export Certificates";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.C2xSecCertificateDialog_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ImportExportDialog_FormClosing);
             this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.ImportExportDialog_HelpRequested);
             this.mCertTypeGroup.ResumeLayout(false);
             this.mCertTypeGroup.PerformLayout();
@@ -305,7 +305,7 @@ namespace Vector.CANalyzer.Wlan
         private CertTypePresent mCertTypePresent;
 
         private Button mHelpBtn;
-        private Button mCanelBtn;
+        private Button mCancelBtn;
         private Button mOkBtn;
         private RadioButton mNoneRadioBtn;
         private Label mPasswordLbl;

@@ -25,20 +25,20 @@ namespace Vector.CANalyzer.Wlan
 
         private void InitText()
         {
-            string templateString = mExport ? Strings.nExport : Strings.nImport;
-            string templateString2 = mExport ? Strings.vExport : Strings.vImport;
+            string noun = mExport ? Strings.nExport : Strings.nImport;
+            string verb = mExport ? Strings.vExport : Strings.vImport;
 
-            Text = String.Format(Strings.IECertificates, templateString);
+            Text = String.Format(Strings.IECertificates, noun);
             mCertTypeGroup.Title = Strings.CertificateType;
             mOtherChkBox.Text = Strings.Other;
             mPrivKeyGroup.Title = Strings.PrivateKey;
-            mNoneRadioBtn.Text = String.Format(Strings.IEDont, templateString2);
-            mPlainRadioBtn.Text = String.Format(Strings.IEUnprotected, templateString2);
-            mCipherRadioBtn.Text = String.Format(Strings.IEProtected, templateString2);
+            mNoneRadioBtn.Text = String.Format(Strings.IEDont, verb);
+            mPlainRadioBtn.Text = String.Format(Strings.IEUnprotected, verb);
+            mCipherRadioBtn.Text = String.Format(Strings.IEProtected, verb);
             mPasswordLbl.Text = Strings.Password;
             mPathLbl.Text = Strings.Path;
-            mOkBtn.Text = templateString;
-            mCanelBtn.Text = Strings.Cancel;
+            mOkBtn.Text = noun;
+            mCancelBtn.Text = Strings.Cancel;
             mHelpBtn.Text = Strings.Help;
         }
 
@@ -133,7 +133,7 @@ namespace Vector.CANalyzer.Wlan
             PrivKeyBoxEnabled();
         }
 
-        private void C2xSecCertificateDialog_FormClosing(object sender,
+        private void ImportExportDialog_FormClosing(object sender,
                                                          FormClosingEventArgs e)
         {
             if (DialogResult == DialogResult.OK)
