@@ -224,9 +224,9 @@ namespace Vector.CANalyzer.Wlan
                 if (encryptedVfyKey != null)
                 {
                     System.Xml.XmlElement private_element = mDocument.CreateElement("private");
-                    System.Xml.XmlAttribute pYype = mDocument.CreateAttribute("type");
-                    pYype.Value = "verification";
-                    private_element.Attributes.Append(pYype);
+                    System.Xml.XmlAttribute pType = mDocument.CreateAttribute("type");
+                    pType.Value = "verification";
+                    private_element.Attributes.Append(pType);
                     private_element.InnerText = Util.ByteToString(encryptedVfyKey);
                     cert.AppendChild(private_element);
                 }
@@ -237,9 +237,9 @@ namespace Vector.CANalyzer.Wlan
                 if (encryptedEncKey != null)
                 {
                     System.Xml.XmlElement private_element = mDocument.CreateElement("private");
-                    System.Xml.XmlAttribute pEype = mDocument.CreateAttribute("type");
-                    pEype.Value = "encryption";
-                    private_element.Attributes.Append(pEype);
+                    System.Xml.XmlAttribute pType = mDocument.CreateAttribute("type");
+                    pType.Value = "encryption";
+                    private_element.Attributes.Append(pType);
                     private_element.InnerText = Util.ByteToString(encryptedEncKey);
                     cert.AppendChild(private_element);
                 }

@@ -71,23 +71,23 @@ namespace Vector.CANalyzer.Wlan
                                     }
                                     break;
                                 case PrivKeyMode.kCrypt:
-                                    System.Xml.XmlAttribute e = mCertificates.Attributes["encrypted"];
-                                    if (e == null)
+                                    System.Xml.XmlAttribute encrypted = mCertificates.Attributes["encrypted"];
+                                    if (encrypted == null)
                                     {
                                         mKeyMode = PrivKeyMode.kPlain;
                                     }
                                     else
                                     {
-                                        byte[] c = Util.StringToByte(e.Value);
-                                        if (c.Length != 48)
+                                        byte[] saltAndIv = Util.StringToByte(encrypted.Value);
+                                        if (saltAndIv.Length != 48)
                                         {
                                             System.Windows.Forms.MessageBox.Show(String.Format(Strings.InvalidEncryptionAttributeInFile, mFileName), Strings.ImportCertificate, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                             return false;
                                         }
                                         byte[] salt = new byte[32];
                                         byte[] iv = new byte[16];
-                                        System.Buffer.BlockCopy(c, 0, salt, 0, 32);
-                                        System.Buffer.BlockCopy(c, 32, iv, 0, 16);
+                                        System.Buffer.BlockCopy(saltAndIv, 0, salt, 0, 32);
+                                        System.Buffer.BlockCopy(saltAndIv, 32, iv, 0, 16);
                                         Decryption(mImpDlg.Password, salt, iv);
                                         //again, so that the keys of skipped certificates pass the decryptor
                                         Next(mCertificates.FirstChild);
